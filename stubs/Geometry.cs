@@ -90,37 +90,29 @@ namespace RootPro.RootProCAD.Geometry
 	public class InfiniteLineShape : Shape
 	{
 		private readonly Point2d point;
-		private readonly double angle;
+		private readonly double angle, dx, dy;
 
 		internal InfiniteLineShape(Point2d point, double angle)
 		{
 			this.point = point;
 			this.angle = angle;
-		}
-
-		private double DX
-		{
-			get { return Math.Cos(angle * Math.PI / 180); }
-		}
-
-		private double DY
-		{
-			get { return Math.Sin(angle * Math.PI / 180); }
+			dx = Math.Cos(angle * Math.PI / 180);
+			dy = Math.Sin(angle * Math.PI / 180);
 		}
 
 		public PointSide GetPointSide(Point2d point)
 		{
-			return point.SideOf(this.point, DX, DY);
+			return point.SideOf(this.point, dx, dy);
 		}
 
 		// Two crossing lines meet in one point; parallel ones in none.
 		public IntersectionPoint[] GetIntersectionPoint(InfiniteLineShape shape)
 		{
-			double denominator = DX * shape.DY - DY * shape.DX;
+			double denominator = dx * shape.dy - dy * shape.dx;
 			if (Math.Abs(denominator) < 1e-12)
 				return new IntersectionPoint[0];
-			double t = ((shape.point.X - point.X) * shape.DY - (shape.point.Y - point.Y) * shape.DX) / denominator;
-			return new[] { new IntersectionPoint(new Point2d(point.X + t * DX, point.Y + t * DY)) };
+			double t = ((shape.point.X - point.X) * shape.dy - (shape.point.Y - point.Y) * shape.dx) / denominator;
+			return new[] { new IntersectionPoint(new Point2d(point.X + t * dx, point.Y + t * dy)) };
 		}
 
 		internal override Shape Scaled(double factor)
