@@ -91,13 +91,14 @@ namespace RcAddInTriangleCS
 	
 		private void AppAddIn_Shutdown(System.Object sender, System.EventArgs e)
 		{
-			// Macros and commands registered at startup are removed here so a reload does not find
-			// them already present.
+			// Macros, commands and the resolve handler registered at startup are removed here so a
+			// reload does not find them already present.
 			CommandManager.RemoveMacroCommand(MacroCommandIsoscelesTriangle);
 			CommandManager.RemoveMacroCommand(MacroCommandTriangle);
 		
 			CommandManager.RemoveCommand(this.IsoscelesTriangleCommandName);
 			CommandManager.RemoveCommand(this.TriangleCommandName);
+			AppDomain.CurrentDomain.AssemblyResolve -= ResolveAssembly;
 		}
 	
 		private void InternalStartup()

@@ -1,5 +1,7 @@
+using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using RootPro.RootProCAD;
 using RootPro.RootProCAD.Command;
@@ -43,6 +45,14 @@ namespace RcAddInTriangleCS.Tests
 			}
 		}
 
+		// The targets of the handlers on the domain's AssemblyResolve event (Mono's field).
+		private static object[] ResolveHandlers()
+		{
+			FieldInfo field = typeof(AppDomain).GetField("AssemblyResolve", BindingFlags.NonPublic | BindingFlags.Instance);
+			Delegate handlers = (Delegate)field.GetValue(AppDomain.CurrentDomain);
+			return handlers == null ? new object[0] : handlers.GetInvocationList().Select(h => h.Target).ToArray();
+		}
+
 		private Shape[] Added()
 		{
 			return document.Drawing.Shapes.Skip(1).ToArray();
@@ -60,10 +70,12 @@ namespace RcAddInTriangleCS.Tests
 			Assert.Equal(4, manager.Commands[0].ParameterGroups[1].Items[1].ID);
 			Assert.Equal(new[] { 1, 2, 3 }, manager.Commands[1].ParameterGroups[1].Items.Select(i => i.ID));
 			Assert.Equal(manager.Commands[1], manager.RunningCommand);
+			Assert.Contains(addIn, ResolveHandlers());
 
 			addIn.Unload();
 			Assert.Empty(manager.MacroCommands);
 			Assert.Empty(manager.Commands);
+			Assert.DoesNotContain(addIn, ResolveHandlers());
 		}
 
 		[Fact]
