@@ -31,9 +31,9 @@ namespace RcAddInTriangleCS
 			// IDs 0 to 4 are read back by the handlers below, so they must not change
 			// independently.
 			command.ParameterGroups.Add(ParameterItemType.ShapeParameter, 0, Properties.Resources.ShapeParameterName);		
-			ShapeParameterItem shapeParaterItem = (ShapeParameterItem)command.GetParameterItemByID(0);
-			shapeParaterItem.ShapeTypeFilter = ShapeTypeFilters.Line;
-			shapeParaterItem.Description = Properties.Resources.ShapeParameterDescription;
+			ShapeParameterItem shapeParameterItem = (ShapeParameterItem)command.GetParameterItemByID(0);
+			shapeParameterItem.ShapeTypeFilter = ShapeTypeFilters.Line;
+			shapeParameterItem.Description = Properties.Resources.ShapeParameterDescription;
 								
 			CommandParameterGroup lengthParameterGroup = command.ParameterGroups.Add(ParameterItemType.Length, 1, Properties.Resources.Length1ParameterName);
 			LengthParameterItem lengthParameterItem = (LengthParameterItem)command.GetParameterItemByID(1);
@@ -42,24 +42,24 @@ namespace RcAddInTriangleCS
 			// The base angle is a second item in the length group, so the user picks either a
 			// length or an angle as the first value.
 			CommandParameterItem baseAngleParameterItem = lengthParameterGroup.Items.Add(ParameterItemType.Angle, 4, Properties.Resources.BaseAngleParameter1Name);
-			AngleParameterItem angleParater1Item = (AngleParameterItem)command.GetParameterItemByID(4);
-			angleParater1Item.Description = Properties.Resources.BaseAngleParameter1Description;
+			AngleParameterItem angleParameter1Item = (AngleParameterItem)command.GetParameterItemByID(4);
+			angleParameter1Item.Description = Properties.Resources.BaseAngleParameter1Description;
 			
 			command.ParameterGroups.Add(ParameterItemType.Length, 2, Properties.Resources.Length2ParameterName);
 			lengthParameterItem = (LengthParameterItem)command.GetParameterItemByID(2);
 			lengthParameterItem.Description = Properties.Resources.LengthParameterDescription;
 						
 			command.ParameterGroups.Add(ParameterItemType.Point, 3, Properties.Resources.DirectionPointParameterName);
-			PointParameterItem pointLocationParamater = (PointParameterItem)command.GetParameterItemByID(3);
-			pointLocationParamater.Description = Properties.Resources.DirectionPointParameterDescription;
+			PointParameterItem pointLocationParameter = (PointParameterItem)command.GetParameterItemByID(3);
+			pointLocationParameter.Description = Properties.Resources.DirectionPointParameterDescription;
 
 			// 指令二	
 			Command command2 = CommandManager.AddCommand(this.IsoscelesTriangleCommandName, Properties.Resources.CommandName2);
 
 			command2.ParameterGroups.Add(ParameterItemType.ShapeParameter, 0, Properties.Resources.ShapeParameterName);
-			shapeParaterItem = (ShapeParameterItem)command2.GetParameterItemByID(0);
-			shapeParaterItem.ShapeTypeFilter = ShapeTypeFilters.Line;
-			shapeParaterItem.Description = Properties.Resources.ShapeParameterDescription;
+			shapeParameterItem = (ShapeParameterItem)command2.GetParameterItemByID(0);
+			shapeParameterItem.ShapeTypeFilter = ShapeTypeFilters.Line;
+			shapeParameterItem.Description = Properties.Resources.ShapeParameterDescription;
 
 			CommandParameterGroup parameterGroup2Sides = command2.ParameterGroups.Add(ParameterItemType.Length, 1, Properties.Resources.Length2SidesParameterName);
 			LengthParameterItem length2SidesParameterItem = (LengthParameterItem)command2.GetParameterItemByID(1);
@@ -79,8 +79,8 @@ namespace RcAddInTriangleCS
 			apexAngleParameter.ValueSaveMode = ParameterValueSaveMode.CurrentDocument;
 						
 			command2.ParameterGroups.Add(ParameterItemType.Point, 4, Properties.Resources.DirectionPointParameterName);
-			pointLocationParamater = (PointParameterItem)command2.GetParameterItemByID(4);
-			pointLocationParamater.Description = Properties.Resources.DirectionPointParameterDescription;
+			pointLocationParameter = (PointParameterItem)command2.GetParameterItemByID(4);
+			pointLocationParameter.Description = Properties.Resources.DirectionPointParameterDescription;
 			
 			command.Begin += command_Begin1;
 			command.End += command_End1;
@@ -173,8 +173,8 @@ namespace RcAddInTriangleCS
 				// preview look it up by this ID.
 				command.ParameterGroups.RemoveAt(2);
 				command.ParameterGroups.Insert(2, ParameterItemType.Angle, 5, Properties.Resources.BaseAngleParameter2Name);
-				AngleParameterItem angleParater2Item = (AngleParameterItem)command.GetParameterItemByID(5);
-				angleParater2Item.Description = Properties.Resources.BaseAngleParameter2Description;
+				AngleParameterItem angleParameter2Item = (AngleParameterItem)command.GetParameterItemByID(5);
+				angleParameter2Item.Description = Properties.Resources.BaseAngleParameter2Description;
 			}
 			else if (e.OldIndex == 1 && e.NewIndex == 0)
 			{
@@ -211,26 +211,26 @@ namespace RcAddInTriangleCS
 			}
 			else
 			{
-				AngleParameterItem angleParamater1 = (AngleParameterItem)command.GetParameterItemByID(4);
-				if(angleParamater1 != null && !angleParamater1.IsEmpty)
-					angle1 = angleParamater1.Angle;
+				AngleParameterItem angleParameter1 = (AngleParameterItem)command.GetParameterItemByID(4);
+				if(angleParameter1 != null && !angleParameter1.IsEmpty)
+					angle1 = angleParameter1.Angle;
 
-				AngleParameterItem angleParamater2 = (AngleParameterItem)command.GetParameterItemByID(5);
-				if(angleParamater2 != null && !angleParamater2.IsEmpty)
-					angle2 = angleParamater2.Angle;
+				AngleParameterItem angleParameter2 = (AngleParameterItem)command.GetParameterItemByID(5);
+				if(angleParameter2 != null && !angleParameter2.IsEmpty)
+					angle2 = angleParameter2.Angle;
 			}
 
-			ShapeParameterItem shapeParater = (ShapeParameterItem)command.GetParameterItemByID(0);
-			if (shapeParater != null && !shapeParater.IsEmpty)
+			ShapeParameterItem shapeParameter = (ShapeParameterItem)command.GetParameterItemByID(0);
+			if (shapeParameter != null && !shapeParameter.IsEmpty)
 			{
-				SelectedShape ss = shapeParater.Shape;
+				SelectedShape ss = shapeParameter.Shape;
 			
 				shape = (LineShape)ss.Shape;
 
 				// Entered lengths are divided by the layout's ScaleX so they match the line's own
 				// coordinates on its layout.
-				length1 /= shapeParater.Shape.Layout.ScaleX;
-				length2 /= shapeParater.Shape.Layout.ScaleX;
+				length1 /= shapeParameter.Shape.Layout.ScaleX;
+				length2 /= shapeParameter.Shape.Layout.ScaleX;
 			}
 			
 			// A length of zero or less rejects only the item just entered, so other items keep
@@ -308,7 +308,7 @@ namespace RcAddInTriangleCS
 			// The point is taken from the current layout into world space, then into the picked
 			// line's layout, because the line may belong to another layout.
 			point = this.ActiveDocument.CurrentLayout.TransformPointLocalToWorld(point);
-			point = shapeParater.Shape.Layout.TransformPointWorldToLocal(point);
+			point = shapeParameter.Shape.Layout.TransformPointWorldToLocal(point);
 
 			// A direction point on the line gives no side, so it is rejected when the line or the
 			// point is entered.
@@ -582,18 +582,18 @@ namespace RcAddInTriangleCS
 				}
 			}
 
-			ShapeParameterItem shapeParater = (ShapeParameterItem)command.GetParameterItemByID(0);
-			if (shapeParater.IsEmpty)
+			ShapeParameterItem shapeParameter = (ShapeParameterItem)command.GetParameterItemByID(0);
+			if (shapeParameter.IsEmpty)
 				return;
 
-			SelectedShape ss = shapeParater.Shape;
+			SelectedShape ss = shapeParameter.Shape;
 			LineShape shape = (LineShape)ss.Shape;
 			
 			LengthParameterItem lengthParameter = (LengthParameterItem)command.GetParameterItemByID(1);
 			if (!lengthParameter.IsEmpty && lengthParameter.Group.CurrentItem.Equals(lengthParameter))
 			{
 				length = lengthParameter.Length;
-				length /= shapeParater.Shape.Layout.ScaleX;
+				length /= shapeParameter.Shape.Layout.ScaleX;
 				
 				double l = shape.Length;
 				// The legs must be longer than half the base, e.g. a base of 10 needs legs over 5.
@@ -611,7 +611,7 @@ namespace RcAddInTriangleCS
 			Point2d point = pointParameter.Point;
 
 			point = this.ActiveDocument.CurrentLayout.TransformPointLocalToWorld(point);
-			point = shapeParater.Shape.Layout.TransformPointWorldToLocal(point);
+			point = shapeParameter.Shape.Layout.TransformPointWorldToLocal(point);
 
 			if (shape.GetPointSide(point) == PointSide.On)
 			{
