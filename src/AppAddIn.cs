@@ -41,7 +41,7 @@ namespace RcAddInTriangleCS
 
 			// The base angle is a second item in the length group, so the user picks either a
 			// length or an angle as the first value.
-			CommandParameterItem baseAngleParameterItem = lengthParameterGroup.Items.Add(ParameterItemType.Angle, 4, Properties.Resources.BaseAngleParameter1Name);
+			lengthParameterGroup.Items.Add(ParameterItemType.Angle, 4, Properties.Resources.BaseAngleParameter1Name);
 			AngleParameterItem angleParameter1Item = (AngleParameterItem)command.GetParameterItemByID(4);
 			angleParameter1Item.Description = Properties.Resources.BaseAngleParameter1Description;
 			
@@ -158,7 +158,6 @@ namespace RcAddInTriangleCS
 		
 		private void command_ParameterGroupCurrentIndexChanged1(object sender, CommandParameterGroupCurrentIndexChangedEventArgs e)
 		{
-			Document doc = this.ActiveDocument;
 			Command command = (Command)sender;
 			CommandParameterGroup parameterGroup = e.ParameterGroup;
 			
@@ -378,8 +377,7 @@ namespace RcAddInTriangleCS
 			Point2d point = pointParameter.Point;
 
 			point = this.ActiveDocument.CurrentLayout.TransformPointLocalToWorld(point);
-			SelectedShape ss2 = shapeParameter.Shape;
-			point = ss2.Layout.TransformPointWorldToLocal(point);
+			point = ss.Layout.TransformPointWorldToLocal(point);
 
 			LineShape[] sides = null;
 
@@ -554,7 +552,6 @@ namespace RcAddInTriangleCS
 			Command command = (Command)sender;
 			int id = e.ParameterID;
 
-			CommandParameterItem item = command.GetParameterItemByID(id);
 			double length = 0, angle = 0;
 
 			AngleParameterItem angleParameter = (AngleParameterItem)command.GetParameterItemByID(2);
@@ -684,8 +681,7 @@ namespace RcAddInTriangleCS
 
 			point = this.ActiveDocument.CurrentLayout.TransformPointLocalToWorld(point);
 
-			SelectedShape ss2 = shapeParameter.Shape;
-			point = ss2.Layout.TransformPointWorldToLocal(point);
+			point = ss.Layout.TransformPointWorldToLocal(point);
 			LineShape[] sides = Create2Sides(shape, length, angle, point);
 
 			try
